@@ -1,0 +1,16 @@
+using System;
+
+[Serializable]
+public class LevelFlash : UnityEngine.MonoBehaviour
+{
+	public virtual void Update()
+	{
+		if (this.renderer.enabled)
+		{
+			float f = UnityEngine.Mathf.Clamp(((float)UnityEngine.Mathf.Sin(UnityEngine.Time.time * 3) + 1) * 0.25f, 0F, 0.5F);
+			UnityEngine.Color c = this.renderer.material.color;
+			c.a = f;
+			this.renderer.material.color = c;
+		}
+	}
+}

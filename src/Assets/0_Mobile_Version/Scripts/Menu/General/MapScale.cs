@@ -1,0 +1,17 @@
+using System;
+using UnityScript.Lang;
+
+[Serializable]
+public class MapScale : UnityEngine.MonoBehaviour
+{
+	public virtual void Start()
+	{
+		float f = UnityBuiltins.parseFloat(UnityEngine.Screen.width) / UnityBuiltins.parseFloat(UnityEngine.Screen.height);
+		if (UnityEngine.Mathf.Approximately(f, 16F / 9F))
+		{
+			return;
+		}
+		float scale = f / (16F / 9F);
+		this.transform.localScale = new UnityEngine.Vector3(scale, scale, scale);
+	}
+}

@@ -1,0 +1,171 @@
+using System.Collections.Generic;
+[System.Serializable]
+public class EndSceneController : UnityEngine.MonoBehaviour
+{
+    public UnityEngine.GUISkin guiSkin;
+    public UnityEngine.Transform cam;
+    public UnityEngine.GameObject backgroundObjects;
+    public UnityEngine.GameObject confetti;
+    public UnityEngine.AudioClip questionMarkSound;
+    private bool showVignette;
+    private bool showEnd;
+    private bool showQuestion;
+    private bool showMessage;
+    private bool showBack;
+    private bool sceneFadeIn;
+    private bool sceneFadeOut;
+    private float vignetteAlpha;
+    private float endY;
+    private float endStartTime;
+    private float fadeStart;
+    private int screenWidth;
+    private int screenHeight;
+
+    public EndSceneController() => endY = -114;
+    public virtual void Awake()
+    {
+        UnityEngine.Time.timeScale = 1f;
+        useGUILayout = false;
+        if ((UnityEngine.Screen.width == 2048))
+        {
+            screenWidth = 1024;
+            screenHeight = 768;
+        }
+        else
+        {
+            screenWidth = UnityEngine.Screen.width;
+            screenHeight = UnityEngine.Screen.height;
+        }
+    }
+
+    public virtual System.Collections.IEnumerator Start()
+    {
+        StartCoroutine("CamPullOut");
+        yield return new UnityEngine.WaitForSeconds(3f);
+        UnityEngine.GameObject.Find("EndCruiser").SendMessage("SailOff");
+        yield return new UnityEngine.WaitForSeconds(22f);
+        fadeStart = UnityEngine.Time.time;
+        sceneFadeOut = true;
+        yield return new UnityEngine.WaitForSeconds(1f);
+        sceneFadeOut = false;
+        StopCoroutine("CamPullOut");
+        UnityEngine.Object.Destroy(backgroundObjects);
+        UnityEngine.Object.Destroy(confetti);
+        cam.position = new UnityEngine.Vector3(694.1f, 4.2f, -26.16f);
+        cam.eulerAngles = new UnityEngine.Vector3(10.2f, 63.71f, 0);
+        fadeStart = UnityEngine.Time.time;
+        sceneFadeIn = true;
+        yield return new UnityEngine.WaitForSeconds(1f);
+        sceneFadeIn = false;
+        yield return new UnityEngine.WaitForSeconds(1.5f);
+        showVignette = true;
+        yield return new UnityEngine.WaitForSeconds(0.5f);
+        if ((!showMessage))
+        {
+            showBack = true;
+        }
+    }
+
+    public virtual void Update()
+    {
+        if ((UnityEngine.Input.anyKeyDown && !showMessage))
+        {
+            showBack = true;
+        }
+    }
+
+    public virtual System.Collections.IEnumerator CamPullOut()
+    {
+        while ((true))
+        {
+            cam.position = UnityEngine.Vector3.MoveTowards(cam.position, new UnityEngine.Vector3(696.43f, 1.67f, -42.4f), UnityEngine.Time.deltaTime);
+            yield return null;
+        }
+    }
+
+    public virtual void OnGUI()
+    {
+        UnityEngine.GUI.skin = guiSkin;
+        if ((UnityEngine.Screen.width == 2048))
+        {
+            UnityEngine.Vector3 scaleVector = default(UnityEngine.Vector3);
+            int screenWidth = 1024;
+            int screenHeight = 768;
+            scaleVector.x = UnityEngine.Screen.width / screenWidth;
+            scaleVector.y = UnityEngine.Screen.height / screenHeight;
+            scaleVector.z = 1;
+            UnityEngine.GUI.matrix = UnityEngine.Matrix4x4.TRS(new UnityEngine.Vector3(((float)(0)), ((float)(0)), ((float)(0))), UnityEngine.Quaternion.identity, scaleVector);
+        }
+
+        if ((UnityEngine.Time.timeSinceLevelLoad < 1))
+        {
+            float blackAlpha = 1f - UnityEngine.Time.timeSinceLevelLoad;
+            UnityEngine.Color tempBlackColor = UnityEngine.GUI.color;
+            tempBlackColor.a = blackAlpha;
+            UnityEngine.GUI.color = tempBlackColor;
+            UnityEngine.GUI.Box(new UnityEngine.Rect(((float)(-5)), ((float)(-5)), ((float)(screenWidth + 10)), ((float)(screenHeight + 10))), "", (UnityEngine.GUIStyle)"Black");
+        }
+
+        int tempInt = ((int)(1));
+        UnityEngine.Color tempColor = UnityEngine.GUI.color;
+        tempColor.a = ((float)(tempInt));
+        UnityEngine.GUI.color = tempColor;
+        if ((((bool)(sceneFadeOut))))
+        {
+            float tempLerp = UnityEngine.Time.time - fadeStart;
+            UnityEngine.Color blackTempColor = UnityEngine.GUI.color;
+            blackTempColor.a = ((float)(tempLerp));
+            UnityEngine.GUI.color = blackTempColor;
+            UnityEngine.GUI.Box(new UnityEngine.Rect(((float)(0)), ((float)(0)), ((float)(screenWidth)), ((float)(screenHeight))), "", "Black");
+            int tempInt2 = ((int)(1));
+            UnityEngine.Color tempColor2 = UnityEngine.GUI.color;
+            tempColor2.a = ((float)(tempInt2));
+            UnityEngine.GUI.color = tempColor2;
+        }
+
+        if ((((bool)(sceneFadeIn))))
+        {
+            float tempLerp2 = 1 - (UnityEngine.Time.time - fadeStart);
+            UnityEngine.Color tempColor3 = UnityEngine.GUI.color;
+            tempColor3.a = ((float)(tempLerp2));
+            UnityEngine.GUI.color = tempColor3;
+            UnityEngine.GUI.Box(new UnityEngine.Rect(((float)(-5)), ((float)(-5)), ((float)(screenWidth + 10)), ((float)(screenHeight + 10))), "", "Black");
+            int tempInt3 = ((int)(1));
+            UnityEngine.Color tempColor4 = UnityEngine.GUI.color;
+            tempColor4.a = ((float)(tempInt3));
+            UnityEngine.GUI.color = tempColor4;
+        }
+
+        if ((((bool)(showVignette))))
+        {
+            float num5 = vignetteAlpha;
+            UnityEngine.Color tempColor5 = UnityEngine.GUI.color;
+            tempColor5.a = ((float)(num5));
+            UnityEngine.GUI.color = tempColor5;
+            vignetteAlpha += UnityEngine.Time.deltaTime / 2;
+            UnityEngine.GUI.Box(new UnityEngine.Rect(((float)(-5)), ((float)(-5)), ((float)(screenWidth + 10)), ((float)(screenHeight + 10))), "", (UnityEngine.GUIStyle)"Vignette");
+            int tempInt3 = ((int)(1));
+            UnityEngine.Color tempColor4 = UnityEngine.GUI.color;
+            tempColor4.a = ((float)(tempInt3));
+            UnityEngine.GUI.color = tempColor4;
+        }
+
+        if ((((bool)(showBack))) && UnityEngine.GUI.Button(new UnityEngine.Rect(screenWidth - (screenHeight * 0.257f), screenHeight * 0.743f, screenHeight * 0.207f, screenHeight * 0.207f), "", (UnityEngine.GUIStyle)"Back"))
+        {
+            showMessage = true;
+            showBack = false;
+        }
+
+        if ((((bool)(showMessage))))
+        {
+            UnityEngine.GUI.Box(new UnityEngine.Rect((screenWidth / 2) - (screenHeight * 0.6425f), ((float)(0)), screenHeight * 1.2851f, ((float)(screenHeight))), "", (UnityEngine.GUIStyle)"MessageSnake");
+            if ((UnityEngine.GUI.Button(new UnityEngine.Rect(((float)(0)), ((float)(0)), ((float)(screenWidth)), ((float)(screenHeight))), ""
+, UnityEngine.GUIStyle.none)))
+            {
+                UnityEngine.Application.LoadLevel("IntroScene_Storm");
+            }
+        }
+    }
+
+    public virtual void Main() { }
+}

@@ -1,0 +1,163 @@
+using System.Collections.Generic;
+[System.Serializable]
+public class EndSceneVolcano : UnityEngine.MonoBehaviour
+{
+    public UnityEngine.GUISkin guiSkin;
+    public UnityEngine.Transform cam;
+    private bool showVignette;
+    private bool showEnd;
+    private bool showQuestion;
+    private bool showMessage;
+    private bool showBack;
+    private bool sceneFadeIn;
+    private bool sceneFadeOut;
+    private float vignetteAlpha;
+    private float endY;
+    private float endStartTime;
+    private float fadeStart;
+    private int screenWidth;
+    private int screenHeight;
+
+    public EndSceneVolcano() => endY = -114;
+    public virtual void Awake()
+    {
+        UnityEngine.Time.timeScale = 1f;
+        useGUILayout = false;
+        if ((UnityEngine.Screen.width == 2048))
+        {
+            screenWidth = 1024;
+            screenHeight = 768;
+        }
+        else
+        {
+            screenWidth = UnityEngine.Screen.width;
+            screenHeight = UnityEngine.Screen.height;
+        }
+    }
+
+    public virtual System.Collections.IEnumerator Start()
+    {
+        StartCoroutine("CamPullOut");
+        UnityEngine.GameObject.Find("Helicopter_001").SendMessage("Float");
+        yield return new UnityEngine.WaitForSeconds(3f);
+        showVignette = true;
+        yield return new UnityEngine.WaitForSeconds(0.5f);
+        showEnd = true;
+        endStartTime = UnityEngine.Time.time;
+        yield return new UnityEngine.WaitForSeconds(1f);
+        UnityEngine.GameObject.Find("Helicopter_001").SendMessage("FlyAway");
+        if ((!showMessage))
+        {
+            showBack = true;
+        }
+    }
+
+    public virtual void Update()
+    {
+        if ((UnityEngine.Input.anyKeyDown && !showMessage))
+        {
+            showBack = true;
+        }
+    }
+
+    public virtual System.Collections.IEnumerator CamPullOut()
+    {
+        while ((true))
+        {
+            cam.position = UnityEngine.Vector3.MoveTowards(cam.position, new UnityEngine.Vector3(696.43f, 1.67f, -42.4f), 0.15f);
+            yield return null;
+        }
+    }
+
+    public virtual void OnGUI()
+    {
+        UnityEngine.GUI.skin = guiSkin;
+        if ((UnityEngine.Screen.width == 2048))
+        {
+            UnityEngine.Vector3 scaleVector = default(UnityEngine.Vector3);
+            int screenWidth = 1024;
+            int screenHeight = 768;
+            scaleVector.x = UnityEngine.Screen.width / screenWidth;
+            scaleVector.y = UnityEngine.Screen.height / screenHeight;
+            scaleVector.z = 1;
+            UnityEngine.GUI.matrix = UnityEngine.Matrix4x4.TRS(new UnityEngine.Vector3(((float)(0)), ((float)(0)), ((float)(0))), UnityEngine.Quaternion.identity, scaleVector);
+        }
+
+        if ((UnityEngine.Time.timeSinceLevelLoad < 1))
+        {
+            float alphaFish = 1f - UnityEngine.Time.timeSinceLevelLoad;
+            UnityEngine.Color tempBlackColor = UnityEngine.GUI.color;
+            tempBlackColor.a = alphaFish;
+            UnityEngine.GUI.color = tempBlackColor;
+            UnityEngine.GUI.Box(new UnityEngine.Rect(((float)(-5)), ((float)(-5)), ((float)(screenWidth + 10)), ((float)(screenHeight + 10))), "", (UnityEngine.GUIStyle)"Black");
+        }
+
+        int tempInt = ((int)(1));
+        UnityEngine.Color tempColor = UnityEngine.GUI.color;
+        tempColor.a = ((float)(tempInt));
+        UnityEngine.GUI.color = tempColor;
+        if ((((bool)(sceneFadeOut))))
+        {
+            float tempLerp = UnityEngine.Time.time - fadeStart;
+            UnityEngine.Color blackTempColor = UnityEngine.GUI.color;
+            blackTempColor.a = tempLerp;
+            UnityEngine.GUI.color = blackTempColor;
+            UnityEngine.GUI.Box(new UnityEngine.Rect(((float)(0)), ((float)(0)), ((float)(screenWidth)), ((float)(screenHeight))), "", "Black");
+            int tempInt2 = ((int)(1));
+            UnityEngine.Color tempColor2 = UnityEngine.GUI.color;
+            tempColor2.a = ((float)(tempInt2));
+            UnityEngine.GUI.color = tempColor2;
+        }
+
+        if ((((bool)(sceneFadeIn))))
+        {
+            float tempLerp2 = 1 - (UnityEngine.Time.time - fadeStart);
+            UnityEngine.Color tempColor3 = UnityEngine.GUI.color;
+            tempColor3.a = tempLerp2;
+            UnityEngine.GUI.color = tempColor3;
+            UnityEngine.GUI.Box(new UnityEngine.Rect(((float)(-5)), ((float)(-5)), ((float)(screenWidth + 10)), ((float)(screenHeight + 10))), "", (UnityEngine.GUIStyle)"Black");
+            int tempInt3 = ((int)(1));
+            UnityEngine.Color tempColor4 = UnityEngine.GUI.color;
+            tempColor4.a = ((float)(tempInt3));
+            UnityEngine.GUI.color = tempColor4;
+        }
+
+        if ((((bool)(showVignette))))
+        {
+            float alphaFish = vignetteAlpha;
+            UnityEngine.Color tempColor5 = UnityEngine.GUI.color;
+            tempColor5.a = ((float)(alphaFish));
+            UnityEngine.GUI.color = tempColor5;
+            vignetteAlpha += UnityEngine.Time.deltaTime / 2;
+            UnityEngine.GUI.Box(new UnityEngine.Rect(((float)(-5)), ((float)(-5)), ((float)(screenWidth + 10)), ((float)(screenHeight + 10))), "", (UnityEngine.GUIStyle)"Vignette");
+            int tempColorIntEnd = ((int)(1));
+            UnityEngine.Color tempColorEnd = UnityEngine.GUI.color;
+            tempColorEnd.a = ((float)(tempColorIntEnd));
+            UnityEngine.GUI.color = tempColorEnd;
+        }
+
+        if ((((bool)(showEnd))))
+        {
+            UnityEngine.GUI.Box(new UnityEngine.Rect(((float)((screenWidth - 473) / 2)), endY, ((float)(473)), ((float)(114))), "", "TheEnd");
+            endY = UnityEngine.Mathf.Lerp(-114, (screenHeight - 114) / 2, UnityEngine.Time.time - endStartTime);
+        }
+
+        if ((((bool)(showBack))) && UnityEngine.GUI.Button(new UnityEngine.Rect(screenWidth - (screenHeight * 0.257f), screenHeight * 0.743f, screenHeight * 0.207f, screenHeight * 0.207f), "", (UnityEngine.GUIStyle)"Back"))
+        {
+            showMessage = true;
+            showBack = false;
+        }
+
+        if ((((bool)(showMessage))))
+        {
+            UnityEngine.GUI.Box(new UnityEngine.Rect((screenWidth / 2) - (screenHeight * 0.6425f), ((float)(0)), screenHeight * 1.2851f, ((float)(screenHeight))), "", (UnityEngine.GUIStyle)"MessageMolten");
+            if ((UnityEngine.GUI.Button(new UnityEngine.Rect(((float)(0)), ((float)(0)), ((float)(screenWidth)), ((float)(screenHeight))), ""
+, UnityEngine.GUIStyle.none)))
+            {
+                UnityEngine.Application.LoadLevel("Menu");
+            }
+        }
+    }
+
+    public virtual void Main() { }
+}
