@@ -9,6 +9,7 @@ class MenuScene
     public AudioClip button = World.Clip("button"), negative = World.Clip("negative"), slideUp = World.Clip("slideUp"),
         slideDown = World.Clip("slideDown"), unlock = World.Clip("unlock"), titleMusic = World.Clip("title"), mapMusic = World.Clip("map");
     public Camera characterCam;
+    public MapScale map;
     public LevelButton[] buttons = new LevelButton[20];
     public Material locked = new Material("Locked"), unlocked = new Material("Unlocked");
 
@@ -56,6 +57,7 @@ class MenuScene
             menu.characterModels[i].transform.parent = menu.characterTurntable;
             menu.characterModels[i].AddComponent<Animation>();
         }
+        map = World.Add<MapScale>("Map");
         menu.levelButtons = new GameObject[20];
         for (int i = 0; i < 20; i++) {
             string level = "Level_" + (i / 5 + 1) + "." + (i % 5 + 1);
@@ -63,7 +65,6 @@ class MenuScene
             b.transform.position = new Vector3(0, 0, 5 * i);
             b.gameObject.AddComponent<BoxCollider>().size = new Vector3(2, 0.2f, 2);
             b.gameObject.AddComponent<Renderer>();
-            b.gameObject.AddComponent<LevelFlash>();
             b.levelToLoad = level;
             b.levelTitle = "Level " + (i + 1);
             b.lockedLevelMat = locked;
@@ -73,6 +74,7 @@ class MenuScene
             b.star3 = World.Add<Renderer>("Star3", b.transform);
             b.goldenCarrot = World.Add<Renderer>("Carrot", b.transform);
             b.flash = World.Add<Renderer>("Flash", b.transform);
+            b.flash.gameObject.AddComponent<LevelFlash>();
             b.startUnlocked = i == 0;
             buttons[i] = b;
             menu.levelButtons[i] = b.gameObject;
