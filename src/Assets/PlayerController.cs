@@ -524,7 +524,7 @@ public class PlayerController : MonoBehaviour
 		lastAnimationTime = Time.time;
 		lastAnimationLength = model["GoodLand_Anim"].length;
 		if (stundLand){
-			gameController.SendMessage("AddStuntScore", Mathf.Clamp(flips*airTime*30, 1, Mathf.Infinity));
+			gameController.SendMessage("AddStuntScore", (int)Mathf.Clamp(flips*airTime*30, 1, Mathf.Infinity));
 			audio.PlayOneShot(speedBoost);
 			StartCoroutine("SpeedBoost", new float[]{100, 0.5f});
 			gameController.SendMessage("GoodLanding");
@@ -539,7 +539,7 @@ public class PlayerController : MonoBehaviour
 		lastAnimationTime = Time.time;
 		lastAnimationLength = model["GoodLand_Anim"].length;
 		if (stundLand){
-			gameController.SendMessage("AddStuntScore", flips*airTime*100);
+			gameController.SendMessage("AddStuntScore", (int)(flips*airTime*100));
 			audio.PlayOneShot(speedBoost);
 			StartCoroutine("SpeedBoost", new float[]{120, 1.0f});
 			gameController.SendMessage("PerfectLanding");

@@ -57,6 +57,14 @@ public class CamFollow : MonoBehaviour
 		}
 	}
 	
+	public virtual void StopParticles()
+	{
+		if(lavaParticles)
+			lavaParticles.Stop();
+		if(smokeParticles)
+			smokeParticles.Stop();
+	}
+	
 	public virtual void Awake()
 	{
 		myTransform = transform;
