@@ -21,7 +21,7 @@ class RaceScene
     public BoxCollider ground;
     public AudioClip beep = World.Clip("beep"), pistol = World.Clip("pistol"), smash = World.Clip("smash"), coinAdd = World.Clip("coinAdd"),
         jump = World.Clip("jump"), boost = World.Clip("boost"), smallBoost = World.Clip("smallBoost"), musicLoop = World.Clip("music"),
-        win = World.Clip("win"), neutral = World.Clip("neutral"), lose = World.Clip("lose"), rumble = World.Clip("rumble");
+        win = World.Clip("win"), neutral = World.Clip("neutral"), lose = World.Clip("lose"), rumble = World.Clip("rumble"), coin = World.Clip("coin");
 
     public static RaceScene Load(string level = "Level_1.1", Action<RaceScene> props = null)
     {
@@ -117,6 +117,7 @@ class RaceScene
         gc = gcObject.AddComponent<GameController>();
         gc.coinSound = Child<AudioSource>("CoinSound", gcObject.transform);
         coinSound = gc.coinSound;
+        coinSound.clip = coin;
         gc.guiSkin = new GUISkin();
         gc.levelName = "Cake Walk";
         gc.levelIndex = Host.Levels.IndexOf(level) - 1;
