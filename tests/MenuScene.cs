@@ -10,6 +10,7 @@ class MenuScene
         slideDown = World.Clip("slideDown"), unlock = World.Clip("unlock"), titleMusic = World.Clip("title"), mapMusic = World.Clip("map");
     public Camera characterCam;
     public MapScale map;
+    public CharacterSelectBG characterBackground;
     public LevelButton[] buttons = new LevelButton[20];
     public Material locked = new Material("Locked"), unlocked = new Material("Unlocked");
 
@@ -51,6 +52,8 @@ class MenuScene
         characterCam.enabled = false;
         menu.characterCam = characterCam;
         menu.characterTurntable = World.Add<Transform>("Turntable");
+        characterBackground = World.Add<CharacterSelectBG>("CharacterBackground");
+        characterBackground.transform.localScale = new Vector3(1, 1, 2);
         menu.characterModels = new GameObject[4];
         for (int i = 0; i < 4; i++) {
             menu.characterModels[i] = new GameObject("Character" + i);

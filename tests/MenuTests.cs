@@ -234,6 +234,7 @@ public class MenuTests
         Assert.Single(Host.Played(scene.sfx), scene.unlock);
         Click("Character");
         Assert.True(scene.characterCam.enabled);
+        Assert.Equal(2.667f, scene.characterBackground.transform.localScale.x, 3);
         Host.Press(KeyCode.LeftArrow);
         Host.Run(1.1f);
         Assert.Equal(90, scene.menu.characterTurntable.eulerAngles.y, 1);
