@@ -15,10 +15,8 @@ namespace UnityEngine
 
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0,
 		OSXPlayer = 1,
 		WindowsPlayer = 2,
-		WindowsEditor = 7,
 		IPhonePlayer = 8,
 		Android = 11
 	}
@@ -47,7 +45,7 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None, Space, Escape, Return, LeftArrow, RightArrow, UpArrow, DownArrow,
+		Space, Escape, LeftArrow, RightArrow,
 		A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z
 	}
 
@@ -58,7 +56,6 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
 		public Vector2 deltaPosition { get; set; }
 		public TouchPhase phase { get; set; }
@@ -165,9 +162,7 @@ namespace UnityEngine
 	{
 		internal static List<string> logs = new List<string> (), errors = new List<string> ();
 
-		public static void Log (object message) => Log (message, null);
-
-		public static void Log (object message, Object context)
+		public static void Log (object message)
 		{
 			logs.Add (message?.ToString ());
 			Console.WriteLine (message);

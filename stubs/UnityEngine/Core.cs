@@ -58,7 +58,6 @@ namespace UnityEngine
 		public AudioSource audio => GetComponent<AudioSource> ();
 		public Animation animation => GetComponent<Animation> ();
 		public Camera camera => GetComponent<Camera> ();
-		public ParticleSystem particleSystem => GetComponent<ParticleSystem> ();
 
 		internal Component Attach (Component c)
 		{
@@ -74,8 +73,8 @@ namespace UnityEngine
 		public T GetComponent<T> () where T : Component => (T)GetComponent (typeof(T));
 		public Component GetComponent (Type type) => components.Find (c => type.IsInstanceOfType (c) && !c.destroyed);
 		public bool CompareTag (string t) => tag == t;
-		public void SendMessage (string methodName) => Engine.SendMessage (this, methodName, null, false);
-		public void SendMessage (string methodName, object value) => Engine.SendMessage (this, methodName, value, true);
+		public void SendMessage (string methodName) => Engine.SendMessage (this, methodName, null);
+		public void SendMessage (string methodName, object value) => Engine.SendMessage (this, methodName, value);
 
 		public static GameObject Find (string name) => Engine.scene.Find (g => g.name == name);
 		public static GameObject FindGameObjectWithTag (string tag) => Engine.scene.Find (g => g.tag == tag);
@@ -96,7 +95,6 @@ namespace UnityEngine
 		public AudioSource audio => go.audio;
 		public Animation animation => go.animation;
 		public Camera camera => go.camera;
-		public ParticleSystem particleSystem => go.particleSystem;
 
 		public T GetComponent<T> () where T : Component => go.GetComponent<T> ();
 		public Component GetComponent (Type type) => go.GetComponent (type);
@@ -145,8 +143,8 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine (IEnumerator routine) => Engine.StartCoroutine (this, routine, null);
 		public Coroutine StartCoroutine_Auto (IEnumerator routine) => Engine.StartCoroutine (this, routine, null);
-		public Coroutine StartCoroutine (string methodName) => Engine.StartCoroutine (this, methodName, null, false);
-		public Coroutine StartCoroutine (string methodName, object value) => Engine.StartCoroutine (this, methodName, value, true);
+		public Coroutine StartCoroutine (string methodName) => Engine.StartCoroutine (this, methodName, null);
+		public Coroutine StartCoroutine (string methodName, object value) => Engine.StartCoroutine (this, methodName, value);
 		public void StopCoroutine (string methodName) => Engine.coroutines.ForEach (c => c.done |= c.owner == this && c.methodName == methodName);
 		public void StopAllCoroutines () => Engine.coroutines.ForEach (c => c.done |= c.owner == this);
 		public void Invoke (string methodName, float time) => Engine.invokes.Add ((this, methodName, Time.time + time));
@@ -275,7 +273,7 @@ namespace UnityEngine
 					if (b.destroyed || !b.go.inScene || b.awoken)
 						continue;
 					b.awoken = true;
-					Call (b, "Awake", null, false);
+					Call (b, "Awake", null);
 					pendingStart.Add (b);
 				}
 			}
@@ -293,7 +291,7 @@ namespace UnityEngine
 		}
 
 		// Calls a message on one behaviour, as Unity does; returns whether it has such a method.
-		internal static bool Call (MonoBehaviour b, string name, object arg, bool hasArg)
+		internal static bool Call (MonoBehaviour b, string name, object arg)
 		{
 			MethodInfo m = Find (b.GetType (), name);
 			if (m == null)
@@ -317,13 +315,13 @@ namespace UnityEngine
 			return true;
 		}
 
-		internal static void SendMessage (GameObject go, string name, object arg, bool hasArg)
+		internal static void SendMessage (GameObject go, string name, object arg)
 		{
 			bool received = false;
 			if (go.inScene)
 				foreach (Component c in go.components.ToArray ())
 					if (c is MonoBehaviour b && !b.destroyed)
-						received |= Call (b, name, arg, hasArg);
+						received |= Call (b, name, arg);
 			if (!received)
 				Debug.LogError ($"SendMessage {name} has no receiver!");
 		}
@@ -336,7 +334,7 @@ namespace UnityEngine
 			return c;
 		}
 
-		internal static Coroutine StartCoroutine (MonoBehaviour owner, string methodName, object arg, bool hasArg)
+		internal static Coroutine StartCoroutine (MonoBehaviour owner, string methodName, object arg)
 		{
 			MethodInfo m = Find (owner.GetType (), methodName);
 			if (m == null || m.ReturnType != typeof(IEnumerator)) {
@@ -381,7 +379,7 @@ namespace UnityEngine
 		{
 			foreach (MonoBehaviour b in Behaviours ())
 				if (!b.destroyed)
-					Call (b, message, null, false);
+					Call (b, message, null);
 		}
 
 		internal static void Frame ()
@@ -394,7 +392,7 @@ namespace UnityEngine
 			foreach (MonoBehaviour b in starting)
 				if (!b.destroyed) {
 					b.started = true;
-					Call (b, "Start", null, false);
+					Call (b, "Start", null);
 				}
 			for (Time.fixedAccumulator += Time.deltaTime; Time.fixedAccumulator >= Time.fixedDeltaTime && Time.timeScale > 0; Time.fixedAccumulator -= Time.fixedDeltaTime)
 				Broadcast ("FixedUpdate");
@@ -405,14 +403,14 @@ namespace UnityEngine
 			coroutines.RemoveAll (c => c.done || c.owner.destroyed);
 			foreach (var due in invokes.FindAll (i => i.due <= Time.time)) {
 				invokes.Remove (due);
-				if (!due.owner.destroyed && !Call (due.owner, due.method, null, false))
+				if (!due.owner.destroyed && !Call (due.owner, due.method, null))
 					Debug.LogError ($"Trying to Invoke method: {due.owner.GetType ().Name}.{due.method} couldn't be called.");
 			}
 			Broadcast ("LateUpdate");
 			GUI.BeginFrame ();
 			foreach (MonoBehaviour b in Behaviours ()) {
 				GUI.BeginCall ();
-				Call (b, "OnGUI", null, false);
+				Call (b, "OnGUI", null);
 			}
 			foreach (var d in pendingDestroy.FindAll (d => d.due <= Time.time)) {
 				pendingDestroy.Remove (d);
@@ -461,7 +459,7 @@ namespace UnityEngine
 				Leave (go);
 			} else if (obj is Component c && !(c is Transform)) {
 				if (c is MonoBehaviour b && b.awoken && !b.destroyed) {
-					Call (b, "OnDisable", null, false);
+					Call (b, "OnDisable", null);
 					coroutines.ForEach (r => r.done |= r.owner == b);
 					invokes.RemoveAll (i => i.owner == b);
 				}

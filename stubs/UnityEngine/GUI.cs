@@ -6,7 +6,7 @@ namespace UnityEngine
 {
 	public enum ScaleMode
 	{
-		StretchToFill, ScaleAndCrop, ScaleToFit
+		ScaleAndCrop, ScaleToFit
 	}
 
 	public class Texture : Object
@@ -41,8 +41,6 @@ namespace UnityEngine
 		readonly Dictionary<string, GUIStyle> styles = new Dictionary<string, GUIStyle> ();
 
 		public GUIStyle label => GetStyle ("label");
-		public GUIStyle box => GetStyle ("box");
-		public GUIStyle button => GetStyle ("button");
 
 		public GUIStyle GetStyle (string styleName)
 		{
@@ -62,7 +60,6 @@ namespace UnityEngine
 		public string style;
 		public Texture image;
 		public Color color;
-		public bool enabled;
 		public override string ToString () => $"{kind} {style} \"{text}\" {rect}";
 	}
 
@@ -97,7 +94,7 @@ namespace UnityEngine
 			Rect screen = new Rect (a.x, a.y, b.x - a.x, b.y - a.y);
 			var d = new GUIDraw {
 				kind = kind, rect = screen, clip = groups.Count > 0 ? Intersect (screen, groups.Peek ().clip) : screen,
-				text = text, style = style?.name, image = image, color = color, enabled = enabled
+				text = text, style = style?.name, image = image, color = color
 			};
 			drawn.Add (d);
 			return d;

@@ -108,7 +108,7 @@ namespace UnityEngine
 		{
 			foreach (Component c in target.components.ToArray ())
 				if (c is MonoBehaviour b && !b.destroyed)
-					Engine.Call (b, message, other, true);
+					Engine.Call (b, message, other);
 		}
 
 		// A collision message (OnCollisionEnter, OnCollisionStay, OnCollisionExit) with the other collider.
@@ -116,7 +116,7 @@ namespace UnityEngine
 		{
 			foreach (Component c in target.components.ToArray ())
 				if (c is MonoBehaviour b && !b.destroyed)
-					Engine.Call (b, message, new Collision (other), true);
+					Engine.Call (b, message, new Collision (other));
 		}
 
 		public static IReadOnlyList<AudioClip> Played (AudioSource source) => source.played;

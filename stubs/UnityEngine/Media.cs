@@ -13,7 +13,7 @@ namespace UnityEngine
 
 	public enum QueueMode
 	{
-		CompleteOthers = 0, PlayNow = 2
+		CompleteOthers = 0
 	}
 
 	public class AudioClip : Object
@@ -42,9 +42,7 @@ namespace UnityEngine
 		}
 
 		public void Stop () => isPlaying = false;
-		public void PlayOneShot (AudioClip clip) => PlayOneShot (clip, 1);
-
-		public void PlayOneShot (AudioClip clip, float volumeScale)
+		public void PlayOneShot (AudioClip clip)
 		{
 			if (clip)
 				played.Add (clip);
@@ -143,13 +141,6 @@ namespace UnityEngine
 	{
 		public Material (string contents) => name = contents;
 
-		public Material (Material source)
-		{
-			name = source.name;
-			color = source.color;
-			mainTextureOffset = source.mainTextureOffset;
-		}
-
 		public Color color { get; set; } = Color.white;
 		public Vector2 mainTextureOffset { get; set; }
 	}
@@ -159,7 +150,6 @@ namespace UnityEngine
 		Material assigned;
 		public bool enabled { get; set; } = true;
 		public Material material { get => assigned ?? (assigned = new Material ("Default-Material")); set => assigned = value; }
-		public Material sharedMaterial { get => material; set => material = value; }
 	}
 
 	public class TextAsset : Object
@@ -217,8 +207,6 @@ namespace UnityEngine
 
 		public string text { get; }
 		public string error { get; }
-		public bool isDone => true;
-
 		public void Dispose ()
 		{
 		}

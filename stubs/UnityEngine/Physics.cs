@@ -13,12 +13,12 @@ namespace UnityEngine
 
 	public enum CollisionDetectionMode
 	{
-		Discrete, Continuous, ContinuousDynamic
+		Discrete, ContinuousDynamic
 	}
 
 	public enum TransparencySortMode
 	{
-		Default, Perspective, Orthographic
+		Default, Orthographic
 	}
 
 	public struct LayerMask
@@ -35,32 +35,18 @@ namespace UnityEngine
 		public Vector3 normal;
 		public float distance;
 		public Collider collider;
-		public Transform transform => collider?.transform;
-		public Rigidbody rigidbody => collider?.attachedRigidbody;
 	}
 
 	public class Collision
 	{
 		internal Collision (Collider collider) => this.collider = collider;
 		public Collider collider { get; }
-		public GameObject gameObject => collider.gameObject;
-		public Transform transform => collider.transform;
-		public Rigidbody rigidbody => collider.attachedRigidbody;
 	}
 
 	public class Collider : Component
 	{
 		public bool enabled { get; set; } = true;
 		public bool isTrigger { get; set; }
-
-		public Rigidbody attachedRigidbody {
-			get {
-				for (Transform t = transform; t != null; t = t.parent)
-					if (t.rigidbody)
-						return t.rigidbody;
-				return null;
-			}
-		}
 
 		internal virtual Vector3 boxCenter => Vector3.zero;
 		internal virtual Vector3 boxSize => Vector3.one;
@@ -102,7 +88,6 @@ namespace UnityEngine
 		public Vector3 velocity { get; set; }
 		public Vector3 angularVelocity { get; set; }
 		public bool isKinematic { get; set; }
-		public bool useGravity { get; set; } = true;
 		public float mass { get; set; } = 1;
 		public float drag { get; set; }
 		public float angularDrag { get; set; } = 0.05f;
@@ -110,11 +95,11 @@ namespace UnityEngine
 		public Vector3 centerOfMass { get; set; }
 		public RigidbodyConstraints constraints { get; set; }
 		public CollisionDetectionMode collisionDetectionMode { get; set; }
-		bool sleeping;
+		public bool IsSleeping () => false;
 
-		public bool IsSleeping () => sleeping;
-		public void WakeUp () => sleeping = false;
-		public void Sleep () => sleeping = true;
+		public void WakeUp ()
+		{
+		}
 
 		public void AddForce (Vector3 force)
 		{
@@ -140,8 +125,6 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public float fieldOfView { get; set; } = 60;
-		public bool orthographic { get; set; }
-		public float orthographicSize { get; set; } = 5;
 		public TransparencySortMode transparencySortMode { get; set; }
 
 		public static Camera main {
@@ -159,8 +142,6 @@ namespace UnityEngine
 			float aspect = (float)Screen.width / Screen.height;
 			float u = 2 * position.x / Screen.width - 1, v = 2 * position.y / Screen.height - 1;
 			Transform t = transform;
-			if (orthographic)
-				return new Ray (t.position + t.rotation * new Vector3 (u * orthographicSize * aspect, v * orthographicSize, 0), t.forward);
 			float tan = (float)Math.Tan (fieldOfView * Mathf.Deg2Rad / 2);
 			return new Ray (t.position, t.rotation * new Vector3 (u * tan * aspect, v * tan, 1));
 		}
