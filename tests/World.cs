@@ -18,7 +18,9 @@ static class World
             for (int level = 1; level <= 5; level++)
                 Host.Levels.Add("Level_" + zone + "." + level);
         Host.Levels.AddRange(new[] { "IntroScene_Storm", "IntroScene_Washup", "EndScene", "EndSceneVolcano" });
-        string data = Path.Combine(Path.GetTempPath(), "skate-tests", Guid.NewGuid().ToString("N"));
+        string data = Path.Combine(Path.GetTempPath(), "skate-tests");
+        if (Directory.Exists(data))
+            Directory.Delete(data, true);
         Directory.CreateDirectory(data);
         Host.SetPersistentDataPath(data);
     }
