@@ -49,6 +49,9 @@ public class FinishTests
         Assert.Equal(new[] { "2nd", "3", "120" }, new[] { results[0], results[2], results[3] });
         Assert.Matches(@"^2\.0\d\(sec\)$", results[1]);
         Assert.Equal(best.ToString(), Host.Find("TotalScore").text);
+        Host.Click(522, 653); // leaderboard
+        Host.Frame();
+        Assert.Contains("Swarm: show leaderboards", Host.Logs);
         Host.Click(752, 653); // back to the map
         Host.Frame();
         Assert.Equal("Menu", Application.loadedLevelName);

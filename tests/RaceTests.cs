@@ -124,6 +124,12 @@ public class RaceTests
 
         Host.Click("pause");
         Host.Frame(2);
+        Host.Click(322, 624); // retry
+        Host.Frame(3);
+        Assert.True(Time.timeSinceLevelLoad < 0.1f);
+        Assert.Equal(1, Time.timeScale);
+        Host.Click("pause");
+        Host.Frame(2);
         Host.Click(517, 624); // back to the map
         Host.Frame();
         Assert.Equal("Menu", Application.loadedLevelName);
