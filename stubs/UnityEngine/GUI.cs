@@ -22,10 +22,6 @@ namespace UnityEngine
 		public string name;
 		public int fontSize;
 
-		public GUIStyle ()
-		{
-		}
-
 		internal GUIStyle (string name) => this.name = name;
 
 		public static GUIStyle none { get; } = new GUIStyle ("none");
