@@ -160,7 +160,7 @@ public class MenuTests
         Assert.Equal(10, scene.menu.transform.position.z, 2);
         Assert.False(PlayerPrefs.HasKey("GoToMap"));
         Assert.Same(scene.mapMusic, scene.music.clip);
-        Assert.Equal(new[] { "1", "1", "1", "1", "12%" }, Labels("InfoLabel"));
+        Assert.Equal(new[] { "1", "1", "1", "1", "9%" }, Labels("InfoLabel"));
         Assert.Equal(0.75f, scene.map.transform.localScale.x, 3);
 
         Host.SetPlatform(RuntimePlatform.WindowsPlayer);
@@ -170,6 +170,13 @@ public class MenuTests
         Host.SetAxis("Vertical", 1);
         Host.Run(10);
         Assert.Equal(100, scene.menu.transform.position.z, 2);
+
+        for (int i = 0; i < 20; i++)
+            PlayerPrefs.SetInt("Level_" + (i / 5 + 1) + "." + (i % 5 + 1) + "Unlocked", 3);
+        PlayerPrefs.SetInt("TotalGoldenCarrots", 20);
+        PlayerPrefs.SetInt("GoToMap", 3);
+        Start();
+        Assert.Equal(new[] { "20", "0", "0", "20", "100%" }, Labels("InfoLabel"));
         World.NoErrors();
     }
 

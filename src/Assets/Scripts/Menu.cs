@@ -214,7 +214,7 @@ public class Menu : MonoBehaviour {
 		percentage += goldMedals * 3;
 		percentage += silverMedals * 2;
 		percentage += bronzeMedals;
-		percentageComplete = (percentage / 60f * 100f).ToString("f0") + "%";
+		percentageComplete = (percentage / 80f * 100f).ToString("f0") + "%";
 		
 		if (!PlayerPrefsX.GetBool("1000coinstotal", false)) {
 			if (totalCoins >= 1000) {
