@@ -14,6 +14,8 @@ class MenuScene
     public LevelButton[] buttons = new LevelButton[20];
     public Material locked = new Material("Locked"), unlocked = new Material("Unlocked");
 
+    public static string Level(int i) => "Level_" + (i / 5 + 1) + "." + (i % 5 + 1);
+
     public static MenuScene Load()
     {
         var scene = new MenuScene();
@@ -63,7 +65,7 @@ class MenuScene
         map = World.Add<MapScale>("Map");
         menu.levelButtons = new GameObject[20];
         for (int i = 0; i < 20; i++) {
-            string level = "Level_" + (i / 5 + 1) + "." + (i % 5 + 1);
+            string level = Level(i);
             LevelButton b = World.Add<LevelButton>("Button " + level);
             b.transform.position = new Vector3(0, 0, 5 * i);
             b.gameObject.AddComponent<BoxCollider>().size = new Vector3(2, 0.2f, 2);

@@ -28,6 +28,12 @@ public class MenuTests
 
     static string[] Labels(string style) => Host.Drawn.Where(d => d.style == style).Select(d => d.text).ToArray();
 
+    static void SetStars(int levels, int stars)
+    {
+        for (int i = 0; i < levels; i++)
+            PlayerPrefs.SetInt(MenuScene.Level(i) + "Unlocked", stars);
+    }
+
     [Fact]
     public void AndroidBackKeyQuits()
     {
@@ -171,8 +177,7 @@ public class MenuTests
         Host.Run(10);
         Assert.Equal(100, scene.menu.transform.position.z, 2);
 
-        for (int i = 0; i < 20; i++)
-            PlayerPrefs.SetInt("Level_" + (i / 5 + 1) + "." + (i % 5 + 1) + "Unlocked", 3);
+        SetStars(20, 3);
         PlayerPrefs.SetInt("TotalGoldenCarrots", 20);
         PlayerPrefs.SetInt("GoToMap", 3);
         Start();
@@ -270,8 +275,7 @@ public class MenuTests
     {
         PlayerPrefs.SetInt("TotalCoins", coins);
         PlayerPrefs.SetInt("TotalGoldenCarrots", carrots);
-        for (int i = 0; i < goldMedals; i++)
-            PlayerPrefs.SetInt("Level_" + (i / 5 + 1) + "." + (i % 5 + 1) + "Unlocked", 3);
+        SetStars(goldMedals, 3);
         MenuScene scene = Start();
         Assert.Equal(new[] { arnie, olof, gertie }, new[] { "Arnie", "Olof", "Gertie" }.Select(c => PlayerPrefs.GetInt(c + "Unlocked") == 1));
         Assert.Equal((arnie ? 1 : 0) + (olof ? 1 : 0) + (gertie ? 1 : 0), Host.Played(scene.sfx).Count(c => c == scene.unlock));
@@ -287,8 +291,8 @@ public class MenuTests
         PlayerPrefs.SetInt("Level_1.1BestScore", 100);
         PlayerPrefs.SetInt("Level_1.5BestScore", 50);
         PlayerPrefs.SetInt("Level_4.2BestScore", 7);
-        for (int i = 0; i < 15; i++)
-            PlayerPrefs.SetInt("Level_" + (i / 5 + 1) + "." + (i % 5 + 1) + "Unlocked", i < 10 ? 3 : 1);
+        SetStars(15, 1);
+        SetStars(10, 3);
         Start();
         string[] unlocked = Host.Logs.Where(l => l.StartsWith("Swarm: achievement ")).Select(l => l.Substring(19)).ToArray();
         Assert.Equal(new[] { "1000coinstotal", "200coinstotal", "5goldcarrots", "win10goldmedals", "win15bronzemedals" }, unlocked);
