@@ -35,6 +35,9 @@ public class MenuTests
     }
 
     [Fact]
+    public void MainMenuFillsA2560WideScreen() => World.DrawsTwiceAsLarge(1280, 800, () => Start());
+
+    [Fact]
     public void AndroidBackKeyQuits()
     {
         Start();

@@ -217,6 +217,9 @@ public class DeviceTests
         RaceScene scene = RaceScene.Quick();
         Swing swing = PropTests.Prop<Swing>("Swing");
         swing.gameObject.AddComponent<Rigidbody>();
+        swing.inheritSpeed = true;
+        Swing still = PropTests.Prop<Swing>("Still Swing");
+        still.gameObject.AddComponent<Rigidbody>();
         Host.Frame();
         Assert.True(swing.rigidbody.isKinematic);
         scene.body.velocity = new Vector3(12, 0, 0);
@@ -232,6 +235,8 @@ public class DeviceTests
         Assert.Null(scene.player.transform.parent);
         Assert.False(scene.body.isKinematic);
         Assert.Equal(new Vector3(17, 8, 0), scene.body.velocity);
+        scene.Trigger(still);
+        Assert.Equal(Vector3.zero, still.rigidbody.velocity);
         World.NoErrors();
     }
 

@@ -138,6 +138,9 @@ public class RaceTests
     }
 
     [Fact]
+    public void HudFillsA2048WideScreen() => World.DrawsTwiceAsLarge(1024, 768, () => RaceScene.Quick());
+
+    [Fact]
     public void AndroidBackKeyQuitsARace()
     {
         RaceScene.Quick();

@@ -45,4 +45,17 @@ static class World
     }
 
     public static void NoErrors() => Assert.Empty(Host.Errors);
+
+    // A level started on a screen twice as wide and high draws the same screen, twice as large.
+    public static void DrawsTwiceAsLarge(int width, int height, Action start)
+    {
+        Rect[][] drawn = new[] { 1, 2 }.Select(scale => {
+            Reset();
+            Host.SetScreen(width * scale, height * scale);
+            start();
+            return Host.Drawn.Select(d => d.rect).ToArray();
+        }).ToArray();
+        Assert.NotEmpty(drawn[0]);
+        Assert.Equal(drawn[0].Select(r => new Rect(r.x * 2, r.y * 2, r.width * 2, r.height * 2)), drawn[1]);
+    }
 }

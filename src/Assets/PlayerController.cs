@@ -693,7 +693,7 @@ public class PlayerController : MonoBehaviour
 				if (tapCount > 3){
 					if (groundSpeed < 5) myRigidbody.velocity = myRigidbody.velocity + myTransform.forward*5;
 					audio.PlayOneShot(smallBoostSound);
-					StartCoroutine(SpeedBoost(new float[]{150, 0.3f}));
+					StartCoroutine("SpeedBoost", new float[]{150, 0.3f});
 				}
 				tapCount = 0;
 			}

@@ -334,10 +334,8 @@ public class Menu : MonoBehaviour {
 		GUI.enabled = true;
 		
 		// Firstly let's make sure the GUI is at the correct sizing
-		if (Screen.width == 2048) {
+		if (Screen.width == 2048 || Screen.width == 2560) {
 			Vector3 correctScale = default(Vector3);
-			var screenWidth = 1024;
-			var screenHeight = 768;
 			correctScale.x = Screen.width / screenWidth;
 			correctScale.y = Screen.height / screenHeight;
 			correctScale.z = 1;

@@ -117,14 +117,21 @@ public virtual void Start()
         protipsText = null;
     }
 
-    if (Screen.width == 2560)
+    if (Screen.width == 2048)
+    {
+        screenWidth = 1024;
+        screenHeight = 768;
+    }
+    else if (Screen.width == 2560)
     {
         screenWidth = 1280;
         screenHeight = 800;
     }
-
-    screenWidth = Screen.width;
-    screenHeight = Screen.height;
+    else
+    {
+        screenWidth = Screen.width;
+        screenHeight = Screen.height;
+    }
 
     int levelFontSize = screenHeight / 26;
     guiSkin.GetStyle("LevelName").fontSize = levelFontSize;
@@ -223,11 +230,11 @@ public virtual void OnGUI()
     
     GUI.skin = guiSkin;
 
-    if (Screen.width == 2048)
+    if (Screen.width == 2048 || Screen.width == 2560)
     {
         Vector3 scale;
-        int originalWidth = 1024;
-        int originalHeight = 768;
+        int originalWidth = screenWidth;
+        int originalHeight = screenHeight;
         scale.x = Screen.width/originalWidth;
         scale.y = Screen.height/originalHeight;
         scale.z = 1;
@@ -777,7 +784,7 @@ public virtual IEnumerator ScoreTotaliser()
     int timeScore = Mathf.Clamp(4000 - postTime, 0, 4000);
     int coinsScore = coins*10;
 
-    if (position == "1st")
+    if (position == "1st" || position == "N/A")
         positionScore = 1000;
     else if (position == "2nd")
         positionScore = 500;

@@ -16,11 +16,6 @@ public class Swing : MonoBehaviour
 	public virtual void Start ()
 	{
 		rigidbody.isKinematic = true;
-		
-		// Override balance for potency
-		if (!Application.isEditor)
-			inheritSpeed = true;
-			
 		rigidbody.maxAngularVelocity = 1;
 	}
 	
