@@ -233,10 +233,8 @@ public virtual void OnGUI()
     if (Screen.width == 2048 || Screen.width == 2560)
     {
         Vector3 scale;
-        int originalWidth = screenWidth;
-        int originalHeight = screenHeight;
-        scale.x = Screen.width/originalWidth;
-        scale.y = Screen.height/originalHeight;
+        scale.x = Screen.width/screenWidth;
+        scale.y = Screen.height/screenHeight;
         scale.z = 1;
         GUI.matrix = Matrix4x4.TRS(new Vector3(0, 0, 0), Quaternion.identity, scale);
     }
