@@ -26,7 +26,7 @@ public class EndSceneController : UnityEngine.MonoBehaviour
     {
         UnityEngine.Time.timeScale = 1f;
         useGUILayout = false;
-        if ((UnityEngine.Screen.width == 2048))
+        if (UnityEngine.Screen.width == 2048)
         {
             screenWidth = 1024;
             screenHeight = 768;
@@ -60,7 +60,7 @@ public class EndSceneController : UnityEngine.MonoBehaviour
         yield return new UnityEngine.WaitForSeconds(1.5f);
         showVignette = true;
         yield return new UnityEngine.WaitForSeconds(0.5f);
-        if ((!showMessage))
+        if (!showMessage)
         {
             showBack = true;
         }
@@ -68,7 +68,7 @@ public class EndSceneController : UnityEngine.MonoBehaviour
 
     public virtual void Update()
     {
-        if ((UnityEngine.Input.anyKeyDown && !showMessage))
+        if (UnityEngine.Input.anyKeyDown && !showMessage)
         {
             showBack = true;
         }
@@ -76,7 +76,7 @@ public class EndSceneController : UnityEngine.MonoBehaviour
 
     public virtual System.Collections.IEnumerator CamPullOut()
     {
-        while ((true))
+        while (true)
         {
             cam.position = UnityEngine.Vector3.MoveTowards(cam.position, new UnityEngine.Vector3(696.43f, 1.67f, -42.4f), UnityEngine.Time.deltaTime);
             yield return null;
@@ -86,86 +86,74 @@ public class EndSceneController : UnityEngine.MonoBehaviour
     public virtual void OnGUI()
     {
         UnityEngine.GUI.skin = guiSkin;
-        if ((UnityEngine.Screen.width == 2048))
+        if (UnityEngine.Screen.width == 2048)
         {
             UnityEngine.Vector3 scaleVector = default(UnityEngine.Vector3);
-            int screenWidth = 1024;
-            int screenHeight = 768;
             scaleVector.x = UnityEngine.Screen.width / screenWidth;
             scaleVector.y = UnityEngine.Screen.height / screenHeight;
             scaleVector.z = 1;
-            UnityEngine.GUI.matrix = UnityEngine.Matrix4x4.TRS(new UnityEngine.Vector3(((float)(0)), ((float)(0)), ((float)(0))), UnityEngine.Quaternion.identity, scaleVector);
+            UnityEngine.GUI.matrix = UnityEngine.Matrix4x4.TRS(new UnityEngine.Vector3(0, 0, 0), UnityEngine.Quaternion.identity, scaleVector);
         }
 
-        if ((UnityEngine.Time.timeSinceLevelLoad < 1))
+        if (UnityEngine.Time.timeSinceLevelLoad < 1)
         {
             float blackAlpha = 1f - UnityEngine.Time.timeSinceLevelLoad;
             UnityEngine.Color tempBlackColor = UnityEngine.GUI.color;
             tempBlackColor.a = blackAlpha;
             UnityEngine.GUI.color = tempBlackColor;
-            UnityEngine.GUI.Box(new UnityEngine.Rect(((float)(-5)), ((float)(-5)), ((float)(screenWidth + 10)), ((float)(screenHeight + 10))), "", (UnityEngine.GUIStyle)"Black");
+            UnityEngine.GUI.Box(new UnityEngine.Rect(-5, -5, screenWidth + 10, screenHeight + 10), "", "Black");
         }
 
-        int tempInt = ((int)(1));
         UnityEngine.Color tempColor = UnityEngine.GUI.color;
-        tempColor.a = ((float)(tempInt));
+        tempColor.a = 1;
         UnityEngine.GUI.color = tempColor;
-        if ((((bool)(sceneFadeOut))))
+        if (sceneFadeOut)
         {
-            float tempLerp = UnityEngine.Time.time - fadeStart;
             UnityEngine.Color blackTempColor = UnityEngine.GUI.color;
-            blackTempColor.a = ((float)(tempLerp));
+            blackTempColor.a = UnityEngine.Time.time - fadeStart;
             UnityEngine.GUI.color = blackTempColor;
-            UnityEngine.GUI.Box(new UnityEngine.Rect(((float)(0)), ((float)(0)), ((float)(screenWidth)), ((float)(screenHeight))), "", "Black");
-            int tempInt2 = ((int)(1));
+            UnityEngine.GUI.Box(new UnityEngine.Rect(0, 0, screenWidth, screenHeight), "", "Black");
             UnityEngine.Color tempColor2 = UnityEngine.GUI.color;
-            tempColor2.a = ((float)(tempInt2));
+            tempColor2.a = 1;
             UnityEngine.GUI.color = tempColor2;
         }
 
-        if ((((bool)(sceneFadeIn))))
+        if (sceneFadeIn)
         {
-            float tempLerp2 = 1 - (UnityEngine.Time.time - fadeStart);
             UnityEngine.Color tempColor3 = UnityEngine.GUI.color;
-            tempColor3.a = ((float)(tempLerp2));
+            tempColor3.a = 1 - (UnityEngine.Time.time - fadeStart);
             UnityEngine.GUI.color = tempColor3;
-            UnityEngine.GUI.Box(new UnityEngine.Rect(((float)(-5)), ((float)(-5)), ((float)(screenWidth + 10)), ((float)(screenHeight + 10))), "", "Black");
-            int tempInt3 = ((int)(1));
+            UnityEngine.GUI.Box(new UnityEngine.Rect(-5, -5, screenWidth + 10, screenHeight + 10), "", "Black");
             UnityEngine.Color tempColor4 = UnityEngine.GUI.color;
-            tempColor4.a = ((float)(tempInt3));
+            tempColor4.a = 1;
             UnityEngine.GUI.color = tempColor4;
         }
 
-        if ((((bool)(showVignette))))
+        if (showVignette)
         {
-            float num5 = vignetteAlpha;
             UnityEngine.Color tempColor5 = UnityEngine.GUI.color;
-            tempColor5.a = ((float)(num5));
+            tempColor5.a = vignetteAlpha;
             UnityEngine.GUI.color = tempColor5;
             vignetteAlpha += UnityEngine.Time.deltaTime / 2;
-            UnityEngine.GUI.Box(new UnityEngine.Rect(((float)(-5)), ((float)(-5)), ((float)(screenWidth + 10)), ((float)(screenHeight + 10))), "", (UnityEngine.GUIStyle)"Vignette");
-            int tempInt3 = ((int)(1));
+            UnityEngine.GUI.Box(new UnityEngine.Rect(-5, -5, screenWidth + 10, screenHeight + 10), "", "Vignette");
             UnityEngine.Color tempColor4 = UnityEngine.GUI.color;
-            tempColor4.a = ((float)(tempInt3));
+            tempColor4.a = 1;
             UnityEngine.GUI.color = tempColor4;
         }
 
-        if ((((bool)(showBack))) && UnityEngine.GUI.Button(new UnityEngine.Rect(screenWidth - (screenHeight * 0.257f), screenHeight * 0.743f, screenHeight * 0.207f, screenHeight * 0.207f), "", (UnityEngine.GUIStyle)"Back"))
+        if (showBack && UnityEngine.GUI.Button(new UnityEngine.Rect(screenWidth - (screenHeight * 0.257f), screenHeight * 0.743f, screenHeight * 0.207f, screenHeight * 0.207f), "", "Back"))
         {
             showMessage = true;
             showBack = false;
         }
 
-        if ((((bool)(showMessage))))
+        if (showMessage)
         {
-            UnityEngine.GUI.Box(new UnityEngine.Rect((screenWidth / 2) - (screenHeight * 0.6425f), ((float)(0)), screenHeight * 1.2851f, ((float)(screenHeight))), "", (UnityEngine.GUIStyle)"MessageSnake");
-            if ((UnityEngine.GUI.Button(new UnityEngine.Rect(((float)(0)), ((float)(0)), ((float)(screenWidth)), ((float)(screenHeight))), ""
-, UnityEngine.GUIStyle.none)))
+            UnityEngine.GUI.Box(new UnityEngine.Rect((screenWidth / 2) - (screenHeight * 0.6425f), 0, screenHeight * 1.2851f, screenHeight), "", "MessageSnake");
+            if (UnityEngine.GUI.Button(new UnityEngine.Rect(0, 0, screenWidth, screenHeight), "", UnityEngine.GUIStyle.none))
             {
                 UnityEngine.Application.LoadLevel("IntroScene_Storm");
             }
         }
     }
-
-    public virtual void Main() { }
 }

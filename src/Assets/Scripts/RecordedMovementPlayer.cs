@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Boo.Lang.Runtime;
 [System.Serializable]
 public class RecordedMovementPlayer : UnityEngine.MonoBehaviour
 {
@@ -18,33 +17,33 @@ public class RecordedMovementPlayer : UnityEngine.MonoBehaviour
     public float zOffset;
     private UnityEngine.Transform myTransform;
     public RecordedMovementPlayer() => zOffset = 0.1f;
-    public virtual void Awake() => myTransform = ((UnityEngine.Component)this).transform;
+    public virtual void Awake() => myTransform = transform;
     public virtual System.Collections.IEnumerator Start()
     {
         if (UnityEngine.PlayerPrefs.GetInt("CharacterSelected") == characterID && characterID != 0)
         {
-            UnityEngine.Object.Destroy(((UnityEngine.Component)anim).gameObject);
-            UnityEngine.GameObject temp = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(bunnyPrefab, myTransform.position, myTransform.rotation);
-            temp.transform.parent = myTransform;
-            anim = ((UnityEngine.Component)temp.transform.GetChild(0)).animation;
+            UnityEngine.Object.Destroy(anim.gameObject);
+            UnityEngine.GameObject model = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(bunnyPrefab, myTransform.position, myTransform.rotation);
+            model.transform.parent = myTransform;
+            anim = model.transform.GetChild(0).animation;
         }
 
         bunnyPrefab = null;
         string[] split = null;
         if (textAsset == null)
         {
-            string path = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(UnityEngine.Application.persistentDataPath, "/"), UnityEngine.Application.loadedLevelName), ".txt");
+            string path = UnityEngine.Application.persistentDataPath + "/" + UnityEngine.Application.loadedLevelName + ".txt";
             if (System.IO.File.Exists(path))
             {
-                UnityEngine.WWW www = new UnityEngine.WWW(RuntimeServices.op_Addition("file://", path));
+                UnityEngine.WWW www = new UnityEngine.WWW("file://" + path);
                 yield return www;
                 if (www.error != null)
                 {
-                    UnityEngine.Debug.LogError(RuntimeServices.op_Addition("Failed to load ghost: ", www.error), this);
+                    UnityEngine.Debug.LogError("Failed to load ghost: " + www.error, this);
                 }
                 else
                 {
-                    split = www.text.Split(new char[] { (char)10 });
+                    split = www.text.Split('\n');
                 }
 
                 www.Dispose();
@@ -53,11 +52,11 @@ public class RecordedMovementPlayer : UnityEngine.MonoBehaviour
         }
         else
         {
-            split = textAsset.text.Split(new char[] { (char)10 });
+            split = textAsset.text.Split('\n');
             textAsset = null;
         }
 
-        if ((RuntimeServices.op_Equality(split, null)))
+        if (split == null)
         {
             UnityEngine.Object.Destroy(((UnityEngine.Component)this).gameObject);
             yield break;
@@ -67,13 +66,13 @@ public class RecordedMovementPlayer : UnityEngine.MonoBehaviour
         animationList = new string[split.Length - 1];
         for (int i = 0; i < split.Length; i++)
         {
-            string[] data = split[i].Split(new char[] { (char)124 });
-            if (((System.Array)data).Length < 3) continue;
+            string[] data = split[i].Split('|');
+            if (data.Length < 3) continue;
 
             positionList[i - 1].x = UnityScript.Lang.UnityBuiltins.parseFloat(data[0]);
             positionList[i - 1].y = UnityScript.Lang.UnityBuiltins.parseFloat(data[1]);
             positionList[i - 1].z = UnityScript.Lang.UnityBuiltins.parseFloat(data[2]);
-            if (((System.Array)data).Length > 3)
+            if (data.Length > 3)
             {
                 animationList[i - 1] = data[3];
             }
@@ -81,7 +80,7 @@ public class RecordedMovementPlayer : UnityEngine.MonoBehaviour
 
         targetPos = positionList[0];
         targetPos.z = zOffset;
-        targetRot.eulerAngles = new UnityEngine.Vector3(((float)(0)), ((float)(0)), positionList[0].z);
+        targetRot.eulerAngles = new UnityEngine.Vector3(0, 0, positionList[0].z);
         myTransform.position = targetPos;
         myTransform.rotation = targetRot;
         oldPos = myTransform.position;
@@ -93,7 +92,7 @@ public class RecordedMovementPlayer : UnityEngine.MonoBehaviour
     {
         if (UnityEngine.Time.timeScale != 1) return;
         if (positionList == null) return;
-        if (index >= ((System.Array)positionList).Length - 1) return;
+        if (index >= positionList.Length - 1) return;
         myTransform.position = targetPos;
         myTransform.rotation = targetRot;
         oldPos = myTransform.position;
@@ -101,17 +100,15 @@ public class RecordedMovementPlayer : UnityEngine.MonoBehaviour
         index++;
         targetPos = positionList[index];
         targetPos.z = zOffset;
-        targetRot.eulerAngles = new UnityEngine.Vector3(((float)(0)), ((float)(0)), positionList[index].z);
-        if ((!string.IsNullOrEmpty(animationList[index]) && ((bool)(animationList[index].Length > 0)) && ((bool)(UnityEngine.Object)anim)))
+        targetRot.eulerAngles = new UnityEngine.Vector3(0, 0, positionList[index].z);
+        if (!string.IsNullOrEmpty(animationList[index]) && animationList[index].Length > 0 && anim)
         {
             anim.Play(animationList[index]);
         }
 
-        if (index >= ((System.Array)positionList).Length - 1 && ((bool)(UnityEngine.Object)anim))
+        if (index >= positionList.Length - 1 && anim)
         {
             anim.Play("Win_Anim");
         }
     }
-
-    public virtual void Main() { }
 }
