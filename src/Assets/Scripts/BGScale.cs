@@ -1,13 +1,12 @@
 using System;
 using UnityEngine;
-using UnityScript.Lang;
 
 [Serializable]
 public class BGScale : MonoBehaviour
 {
 	public virtual void Start()
 	{
-		float backgroundNormalAspect = UnityBuiltins.parseFloat(Screen.width) / UnityBuiltins.parseFloat(Screen.height);
+		float backgroundNormalAspect = (float)Screen.width / Screen.height;
 		
 		if (Mathf.Approximately(backgroundNormalAspect, 3.0f/2.0f))
 		{

@@ -292,7 +292,7 @@ public class Menu : MonoBehaviour {
 		zone1Scores += PlayerPrefs.GetInt("Level_1.3BestScore");
 		zone1Scores += PlayerPrefs.GetInt("Level_1.4BestScore");
 		zone1Scores += PlayerPrefs.GetInt("Level_1.5BestScore");
-		leaderboardManager.sendScore((float)zone1Scores, "zone1score");
+		leaderboardManager.sendScore(zone1Scores, "zone1score");
 		yield return null;
 		
 		zone2Scores = PlayerPrefs.GetInt("Level_2.1BestScore");
@@ -300,7 +300,7 @@ public class Menu : MonoBehaviour {
 		zone2Scores += PlayerPrefs.GetInt("Level_2.3BestScore");
 		zone2Scores += PlayerPrefs.GetInt("Level_2.4BestScore");
 		zone2Scores += PlayerPrefs.GetInt("Level_2.5BestScore");
-		leaderboardManager.sendScore((float)zone2Scores, "zone2score");
+		leaderboardManager.sendScore(zone2Scores, "zone2score");
 		yield return null;
 		
 		zone3Scores = PlayerPrefs.GetInt("Level_3.1BestScore");
@@ -308,7 +308,7 @@ public class Menu : MonoBehaviour {
 		zone3Scores += PlayerPrefs.GetInt("Level_3.3BestScore");
 		zone3Scores += PlayerPrefs.GetInt("Level_3.4BestScore");
 		zone3Scores += PlayerPrefs.GetInt("Level_3.5BestScore");
-		leaderboardManager.sendScore((float)zone3Scores, "zone3score");
+		leaderboardManager.sendScore(zone3Scores, "zone3score");
 		yield return null;
 		
 		zone4Scores = PlayerPrefs.GetInt("Level_4.1BestScore");
@@ -316,7 +316,7 @@ public class Menu : MonoBehaviour {
 		zone4Scores += PlayerPrefs.GetInt("Level_4.3BestScore");
 		zone4Scores += PlayerPrefs.GetInt("Level_4.4BestScore");
 		zone4Scores += PlayerPrefs.GetInt("Level_4.5BestScore");
-		leaderboardManager.sendScore((float)zone4Scores, "zone4score");
+		leaderboardManager.sendScore(zone4Scores, "zone4score");
 	}
 	
 	#region ========== MONO FUNCTIONS ==========

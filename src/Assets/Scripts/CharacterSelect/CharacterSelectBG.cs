@@ -5,8 +5,8 @@ public class CharacterSelectBG : MonoBehaviour
 {
 	public virtual void Start ()
 	{
-		float ratio = UnityScript.Lang.UnityBuiltins.parseFloat (Screen.width) / UnityScript.Lang.UnityBuiltins.parseFloat (Screen.height);
-		float scaleFactor = ratio * UnityScript.Lang.UnityBuiltins.parseFloat (transform.localScale.z);
+		float ratio = (float)Screen.width / Screen.height;
+		float scaleFactor = ratio * transform.localScale.z;
 		
 		Vector3 bgScale = transform.localScale;
 		bgScale.x = scaleFactor;

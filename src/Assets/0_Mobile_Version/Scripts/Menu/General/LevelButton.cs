@@ -37,7 +37,7 @@ public class LevelButton : UnityEngine.MonoBehaviour
 			this.goldenCarrot.enabled = false;
 			this.carrotUnlocked = "0";
 		}
-		int i = (int)UnityEngine.PlayerPrefs.GetInt(this.levelToLoad + "Unlocked");
+		int i = UnityEngine.PlayerPrefs.GetInt(this.levelToLoad + "Unlocked");
 		if (UnityEngine.PlayerPrefs.HasKey(this.levelToLoad + "Unlocked") || this.startUnlocked)
 		{
 			this.renderer.material = this.unlockedLevelMat;

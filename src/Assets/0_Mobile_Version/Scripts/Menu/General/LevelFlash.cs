@@ -7,7 +7,7 @@ public class LevelFlash : UnityEngine.MonoBehaviour
 	{
 		if (this.renderer.enabled)
 		{
-			float f = UnityEngine.Mathf.Clamp(((float)UnityEngine.Mathf.Sin(UnityEngine.Time.time * 3) + 1) * 0.25f, 0F, 0.5F);
+			float f = UnityEngine.Mathf.Clamp((UnityEngine.Mathf.Sin(UnityEngine.Time.time * 3) + 1) * 0.25f, 0F, 0.5F);
 			UnityEngine.Color c = this.renderer.material.color;
 			c.a = f;
 			this.renderer.material.color = c;

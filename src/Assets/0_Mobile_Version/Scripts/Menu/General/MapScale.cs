@@ -1,12 +1,11 @@
 using System;
-using UnityScript.Lang;
 
 [Serializable]
 public class MapScale : UnityEngine.MonoBehaviour
 {
 	public virtual void Start()
 	{
-		float f = UnityBuiltins.parseFloat(UnityEngine.Screen.width) / UnityBuiltins.parseFloat(UnityEngine.Screen.height);
+		float f = (float)UnityEngine.Screen.width / UnityEngine.Screen.height;
 		if (UnityEngine.Mathf.Approximately(f, 16F / 9F))
 		{
 			return;
