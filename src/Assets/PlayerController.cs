@@ -1,8 +1,5 @@
-using UnityScript.Lang;
 using UnityEngine;
 using System.Collections;
-using Boo.Lang.Runtime;
-using Boo.Lang;
 
 [System.Serializable]
 public class PlayerController : MonoBehaviour
@@ -184,7 +181,7 @@ public class PlayerController : MonoBehaviour
 			railGrindSound.volume = 0;
 		}
 		
-		if (isGrounded && !lastIsGrounded && !RuntimeServices.EqualityOperator(groundHit, null)){
+		if (isGrounded && !lastIsGrounded){
 			if (didAFlip && !groundHit.collider.CompareTag("NoSkate")){
 				if (Vector3.Angle(groundHit.normal, myTransform.up) < perfectAngle){
 					PerfectLanding(true);
@@ -215,7 +212,7 @@ public class PlayerController : MonoBehaviour
 		}
 		lastIsGrounded = isGrounded;
 		
-		if (isGrounded && !RuntimeServices.EqualityOperator(groundHit, null)){
+		if (isGrounded){
 			didTransitionDown = false;
 			fallenOver = false;
 			tapCount = 0;
@@ -227,15 +224,13 @@ public class PlayerController : MonoBehaviour
 			myRigidbody.drag = groundDrag;
 			myTransform.up = Vector3.Lerp(myTransform.up, groundHit.normal, Time.deltaTime * 8);
 			
-			int z0 = 0;
-			Vector3 _raxis0= myTransform.eulerAngles;
-			float _rx0 = _raxis0.x = z0;
-			myTransform.eulerAngles = _raxis0;
+			Vector3 eulerAngles= myTransform.eulerAngles;
+			eulerAngles.x = 0;
+			myTransform.eulerAngles = eulerAngles;
 			
-			int z1 = 0;
-			Vector3 _raxis1= myTransform.eulerAngles;
-			float _ry1 = _raxis1.y = z1;
-			myTransform.eulerAngles = _raxis1;
+			eulerAngles= myTransform.eulerAngles;
+			eulerAngles.y = 0;
+			myTransform.eulerAngles = eulerAngles;
 			if (!(groundSpeed >= speedCap) && !raceOver && !groundHit.collider.CompareTag("NoSkate")){
 				wheel1.motorTorque = forwardForce;
 				wheel2.motorTorque = forwardForce;
@@ -366,7 +361,7 @@ public class PlayerController : MonoBehaviour
 			didAFlip = false;
 		}
 		
-		if (isGrounded && (bool)(UnityEngine.Object) groundHit.collider){
+		if (isGrounded && groundHit.collider){
 			if (groundHit.collider.CompareTag("Loop")) myRigidbody.AddForce(myRigidbody.mass*-Physics.gravity + myTransform.right*120);
 			myRigidbody.AddForce(-myTransform.up*200*Time.deltaTime);
 		}
@@ -389,7 +384,7 @@ public class PlayerController : MonoBehaviour
 			bool leftTouch= false;
 			bool rightTouch= false;
 			Touch[] touches= Input.touches;
-			for (int i = 0, i_repeat_continue = touches.Length; i < i_repeat_continue; i++){
+			for (int i = 0; i < touches.Length; i++){
 				if (touches[i].phase == TouchPhase.Canceled || touches[i].phase == TouchPhase.Ended) continue;
 				if (!(touches[i].position.y > Screen.height*0.75f)){	
 					if (!jumpRotate){
@@ -450,7 +445,7 @@ public class PlayerController : MonoBehaviour
 			StartCoroutine(PlayDoubleJumpAnim());
 			audio.PlayOneShot(jumpSound);
 		} else {
-			if (isGrounded && !RuntimeServices.EqualityOperator(groundHit, null)){
+			if (isGrounded){
 				jumpTime = Time.time;
 				holdingJump = true;
 				myRigidbody.velocity = myRigidbody.velocity + groundHit.normal*jumpSpeed;
@@ -461,13 +456,13 @@ public class PlayerController : MonoBehaviour
 				if (canDoubleJump){
 					canDoubleJump = false;
 					if (myRigidbody.velocity.y < 0){
-						Vector3 _vel0 = myRigidbody.velocity;
-						_vel0.y = jumpSpeed;
-						myRigidbody.velocity = _vel0;
+						Vector3 velocity = myRigidbody.velocity;
+						velocity.y = jumpSpeed;
+						myRigidbody.velocity = velocity;
 					} else {
-						Vector3 _vel1 = myRigidbody.velocity;
-						_vel1.y = myRigidbody.velocity.y + jumpSpeed;
-						myRigidbody.velocity = _vel1;
+						Vector3 velocity = myRigidbody.velocity;
+						velocity.y = myRigidbody.velocity.y + jumpSpeed;
+						myRigidbody.velocity = velocity;
 					}
 					jumpTime = Time.time;
 					holdingJump = true;
@@ -561,10 +556,9 @@ public class PlayerController : MonoBehaviour
 		myRigidbody.velocity += myTransform.right*2;
 		speedBoostParticles.enableEmission = true;
 		speedBoostParticles.startColor = Color.red;
-		float _color0_1= forceTime[0]/120;
-		Color  _color0_2= speedBoostParticles.startColor;
-		_color0_2.g= _color0_1;
-		speedBoostParticles.startColor= _color0_2;
+		Color  boostColor= speedBoostParticles.startColor;
+		boostColor.g= forceTime[0]/120;
+		speedBoostParticles.startColor= boostColor;
 		float startTime = Time.time;
 		while(Time.time - startTime < forceTime[1]){
 			yield return null;
@@ -588,10 +582,9 @@ public class PlayerController : MonoBehaviour
 		float startTime = Time.time;
 		while (Time.time - startTime < 1.5f){
 			yield return null;
-			float _vel0_1= Mathf.Lerp(myRigidbody.velocity.x, 0, Time.deltaTime*5);
-			Vector3  _vel0_2= myRigidbody.velocity;
-			_vel0_2.x= _vel0_1;
-			myRigidbody.velocity= _vel0_2;
+			Vector3  velocity= myRigidbody.velocity;
+			velocity.x= Mathf.Lerp(myRigidbody.velocity.x, 0, Time.deltaTime*5);
+			myRigidbody.velocity= velocity;
 			myTransform.up = Vector3.Lerp(myTransform.up, Vector3.up, Time.deltaTime*2);
 		}
 		myRigidbody.isKinematic = true;
@@ -767,7 +760,7 @@ public class PlayerController : MonoBehaviour
 				clip = imbalancedVoiceSamples[UnityEngine.Random.Range(0, imbalancedVoiceSamples.Length)] as AudioClip;
 				break;
 		}
-		if ((bool)(UnityEngine.Object)clip){
+		if (clip){
 			audio.PlayOneShot(clip);
 			voiceTime = clip.length + Time.time + 1;
 		}
@@ -807,6 +800,4 @@ public class PlayerController : MonoBehaviour
 	{
 		return isDead;
 	}
-
-	public virtual void Main(){}
 }
