@@ -30,11 +30,11 @@ public class MovementRecorder : MonoBehaviour
 		if (saveGhost)
 			fixedPath = Application.persistentDataPath + "/" + Application.loadedLevelName + ".txt";	
 		else {
-			int resextGhost = 0;
-			fixedPath = path + "/" + Application.loadedLevelName + "("+resextGhost+")" + ".txt";
+			int ghostNumber = 0;
+			fixedPath = path + "/" + Application.loadedLevelName + "("+ghostNumber+")" + ".txt";
 			while (File.Exists (fixedPath)) {
-				resextGhost++;
-				fixedPath = path + "/" + Application.loadedLevelName + "("+resextGhost+")" + ".txt";
+				ghostNumber++;
+				fixedPath = path + "/" + Application.loadedLevelName + "("+ghostNumber+")" + ".txt";
 			}
 		}
 		trans = transform;

@@ -88,8 +88,6 @@ public class IntroNext : MonoBehaviour
 		// For retina...
 		if (Screen.width == 2048) {
 			Vector3 scale = new Vector3 ();
-			int screenWidth = 1024;
-			int screenHeight = 768;
 			scale.x = (Screen.width / screenWidth);
 			scale.y = (Screen.height / screenHeight);
 			scale.z = 1;
@@ -104,9 +102,8 @@ public class IntroNext : MonoBehaviour
 			GUI.color = guiColor;
 			GUI.Box (new Rect (-5, -5, screenWidth + 10, screenHeight + 10), string.Empty, "Black");
 		}
-		int beginAlpha = 1;
 		Color beginColor = GUI.color;
-		beginColor.a = beginAlpha;
+		beginColor.a = 1;
 		GUI.color = beginColor;
 
 
@@ -120,9 +117,8 @@ public class IntroNext : MonoBehaviour
 			GUI.Box (new Rect (0, 0, screenWidth, screenHeight), string.Empty, "Black");
 
 			// Make sure a new background isn't invoked with lag
-			int alpha = 1;
 			Color guiColor2 = GUI.color;
-			guiColor2.a = alpha;
+			guiColor2.a = 1;
 			GUI.color = guiColor2;
 		}
 		if (sceneFadeOutWhite) {
@@ -134,9 +130,8 @@ public class IntroNext : MonoBehaviour
 			GUI.Box (new Rect (0, 0, screenWidth, screenHeight), string.Empty, "White");
 
 			// Make sure a new background isn't invoked with lag
-			int alpha = 1;
 			Color guiColor2 = GUI.color;
-			guiColor2.a = alpha;
+			guiColor2.a = 1;
 			GUI.color = guiColor2;
 		}
 
@@ -151,9 +146,8 @@ public class IntroNext : MonoBehaviour
 			GUI.Box (new Rect (-5, -5, screenWidth + 10, screenHeight + 10), string.Empty, "Black");
 
 			// Make sure a new background isn't invoked with lag
-			int alpha = 1;
 			Color guiColor2 = GUI.color;
-			guiColor2.a = alpha;
+			guiColor2.a = 1;
 			GUI.color = guiColor2;
 		}
 		if (sceneFadeInWhite) {
@@ -165,9 +159,8 @@ public class IntroNext : MonoBehaviour
 			GUI.Box (new Rect (-5, -5, screenWidth + 10, screenHeight + 10), string.Empty, "White");
 
 			// Make sure a new background isn't invoked with lag
-			int alpha = 1;
 			Color guiColor2 = GUI.color;
-			guiColor2.a = alpha;
+			guiColor2.a = 1;
 			GUI.color = guiColor2;
 		}
 
