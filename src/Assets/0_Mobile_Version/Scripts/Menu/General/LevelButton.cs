@@ -37,11 +37,11 @@ public class LevelButton : UnityEngine.MonoBehaviour
 			this.goldenCarrot.enabled = false;
 			this.carrotUnlocked = "0";
 		}
-		int i = UnityEngine.PlayerPrefs.GetInt(this.levelToLoad + "Unlocked");
+		int stars = UnityEngine.PlayerPrefs.GetInt(this.levelToLoad + "Unlocked");
 		if (UnityEngine.PlayerPrefs.HasKey(this.levelToLoad + "Unlocked") || this.startUnlocked)
 		{
 			this.renderer.material = this.unlockedLevelMat;
-			if (i == 1)
+			if (stars == 1)
 			{
 				this.star1.enabled = true;
 				this.star2.enabled = false;
@@ -51,7 +51,7 @@ public class LevelButton : UnityEngine.MonoBehaviour
 			}
 			else
 			{
-				if (i == 2)
+				if (stars == 2)
 				{
 					this.star1.enabled = false;
 					this.star2.enabled = true;
@@ -61,7 +61,7 @@ public class LevelButton : UnityEngine.MonoBehaviour
 				}
 				else
 				{
-					if (i == 3)
+					if (stars == 3)
 					{
 						this.star1.enabled = false;
 						this.star2.enabled = false;

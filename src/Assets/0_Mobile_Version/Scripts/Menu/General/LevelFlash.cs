@@ -7,9 +7,9 @@ public class LevelFlash : UnityEngine.MonoBehaviour
 	{
 		if (this.renderer.enabled)
 		{
-			float f = UnityEngine.Mathf.Clamp((UnityEngine.Mathf.Sin(UnityEngine.Time.time * 3) + 1) * 0.25f, 0F, 0.5F);
+			float alpha = UnityEngine.Mathf.Clamp((UnityEngine.Mathf.Sin(UnityEngine.Time.time * 3) + 1) * 0.25f, 0F, 0.5F);
 			UnityEngine.Color c = this.renderer.material.color;
-			c.a = f;
+			c.a = alpha;
 			this.renderer.material.color = c;
 		}
 	}

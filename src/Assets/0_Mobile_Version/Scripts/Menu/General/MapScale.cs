@@ -5,12 +5,12 @@ public class MapScale : UnityEngine.MonoBehaviour
 {
 	public virtual void Start()
 	{
-		float f = (float)UnityEngine.Screen.width / UnityEngine.Screen.height;
-		if (UnityEngine.Mathf.Approximately(f, 16F / 9F))
+		float aspect = (float)UnityEngine.Screen.width / UnityEngine.Screen.height;
+		if (UnityEngine.Mathf.Approximately(aspect, 16F / 9F))
 		{
 			return;
 		}
-		float scale = f / (16F / 9F);
+		float scale = aspect / (16F / 9F);
 		this.transform.localScale = new UnityEngine.Vector3(scale, scale, scale);
 	}
 }
