@@ -58,7 +58,7 @@ public class RecordedMovementPlayer : UnityEngine.MonoBehaviour
 
         if (split == null)
         {
-            UnityEngine.Object.Destroy(((UnityEngine.Component)this).gameObject);
+            UnityEngine.Object.Destroy(gameObject);
             yield break;
         }
 

@@ -111,7 +111,7 @@ public virtual void Start()
 {
     if (protipsText)
     {
-        string[] protipsList = protipsText.text.Split("\n"[0]);
+        string[] protipsList = protipsText.text.Split('\n');
         if (protipsList.Length > 1)
             protipString = protipsList[UnityEngine.Random.Range(0, protipsList.Length)];
         protipsText = null;
